@@ -1,0 +1,28 @@
+namespace Odyssey.WPF.Common.Models.Content.Syntax;
+
+/// <summary>
+/// 구문용 문헌 테이블
+/// </summary>
+public class SyntaxUnit
+{
+  /// <summary>문헌 ID (PK, SERIAL)</summary>
+  public int UnitId { get; set; }
+
+  /// <summary>분야 ID (FK)</summary>
+  public int CourseId { get; set; }
+
+  /// <summary>문헌 번호</summary>
+  public int UnitNo { get; set; }
+
+  /// <summary>문헌 제목</summary>
+  public string UnitTitle { get; set; } = "";
+
+  /// <summary>태그 코드</summary>
+  public string TagCode { get; set; } = "";
+
+  /// <summary>설명</summary>
+  public string? Description { get; set; }
+
+  /// <summary>개설일시</summary>
+  public string CreatedDt { get; set; } = "";
+}

@@ -1,0 +1,9 @@
+namespace Odyssey.WPF.Common.Services.Network;
+
+public enum IssueStudentCodeStatus { Success, NoMiniServer, NetworkError }
+
+public record IssueStudentCodeResult(
+    IssueStudentCodeStatus Status,
+    string? Code = null,
+    string? AcademyName = null,
+    DateTime? IssuedAt = null);

@@ -1,0 +1,4 @@
+namespace Odyssey.WPF.Common.Helpers.Parsers
+{
+    public enum EngTokenType { Fixed, Module }
+}

@@ -1,0 +1,4 @@
+namespace Odyssey.WPF.Common.Models.Content.Word
+{
+    public enum WordLearningType { Text, Image, Video, Etymology }
+}

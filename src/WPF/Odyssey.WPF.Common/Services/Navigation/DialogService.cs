@@ -1,0 +1,6 @@
+namespace Odyssey.WPF.Common.Services.Navigation
+{
+    public class DialogService
+    {
+    }
+}

@@ -1,0 +1,14 @@
+namespace Odyssey.WPF.Common.Models.Mastery;
+
+/// <summary>
+/// 구문분석 숙달도 (outbox 수신용)
+/// </summary>
+public class SyntaxMastery
+{
+    public long MasteryId { get; set; }
+    public int StudentId { get; set; }
+    public string TagCode { get; set; } = "";
+    public int Mastery { get; set; }
+    public int NextReviewUnit { get; set; }
+    public int? LastReviewedUnit { get; set; }
+}
