@@ -15,8 +15,6 @@ namespace Odyssey.WPF.Common.Services.Database
     /// </summary>
     public partial class DataDatabaseService
     {
-        private string ConnectionString { get; }
-
         // ================================================================
         // SPEAKING
         // ================================================================

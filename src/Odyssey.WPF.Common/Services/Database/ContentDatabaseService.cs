@@ -27,6 +27,7 @@ namespace Odyssey.WPF.Common.Services.Database
 
         public ContentDatabaseService()
         {
+            DefaultTypeMap.MatchNamesWithUnderscores = true;
             _dbPath = Path.Combine(AppConfig.ContentDbFolder, "odyssey_content.db");
         }
 
@@ -67,7 +68,7 @@ namespace Odyssey.WPF.Common.Services.Database
                 using var fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 var header = new byte[16];
                 if (fs.Read(header, 0, 16) < 16) return false;
-                return !System.Text.Encoding.ASCII.GetString(header).StartsWith("SQLite format 3");
+                return !global::System.Text.Encoding.ASCII.GetString(header).StartsWith("SQLite format 3");
             }
             catch { return false; }
         }

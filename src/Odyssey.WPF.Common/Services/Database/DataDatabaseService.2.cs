@@ -13,8 +13,6 @@ namespace Odyssey.WPF.Common.Services.Database
 {
     public partial class DataDatabaseService
     {
-        private string ConnectionString { get; }
-
         // ──────────────────────────────────────────────
         // 단어 관심 대상 조회
         // DATA_WORD_RESULT에서 각 학생의 개인별 최근 1건 기준

@@ -12,8 +12,6 @@ namespace Odyssey.WPF.Common.Services.Database
 {
     public partial class DataDatabaseService
     {
-        private string ConnectionString { get; }
-
         public async Task<List<ReadingResultPending>> GetPendingReadingResultsAsync()
         {
             using var conn = new SqliteConnection(ConnectionString);

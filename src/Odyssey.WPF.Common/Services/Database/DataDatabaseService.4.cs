@@ -16,8 +16,6 @@ namespace Odyssey.WPF.Common.Services.Database;
 /// </summary>
 public partial class DataDatabaseService
 {
-    private string ConnectionString { get; }
-
     /// <summary>
     /// 해당 모듈의 학습 완료 → DATA_USER_LOC 업데이트 (study_date 기능 없음)
     /// advanceUnit: true면 진도에 pace만큼 더함, false면 현재 위치 유지 + 당일 중복 방지만

@@ -13,8 +13,6 @@ namespace Odyssey.WPF.Common.Services.Database
 {
     public partial class DataDatabaseService
     {
-        private string ConnectionString { get; }
-
         public async Task<int?> GetSpeakingResultScoreAsync(int studentId, int unitNo)
         {
             using var conn = new SqliteConnection(ConnectionString);

@@ -1,7 +1,5 @@
 namespace Odyssey.WPF.Common.Services.Network;
 
-public enum IssueStudentCodeStatus { Success, NoMiniServer, NetworkError }
-
 public record IssueStudentCodeResult(
     IssueStudentCodeStatus Status,
     string? Code = null,

@@ -1,5 +1,4 @@
 using Microsoft.Extensions.Configuration;
-using Odyssey.WPF.Common.Models.Remote;
 using Odyssey.WPF.Common.Services.System;
 using System;
 using System.Net.Http;

@@ -7,8 +7,6 @@ namespace Odyssey.WPF.Common.Services.Database;
 
 public partial class DataDatabaseService
 {
-    private string ConnectionString { get; }
-
     public async Task UpdateWritingResultSpeakScoreAsync(
         long resultId,
         int speakScoreFirst,

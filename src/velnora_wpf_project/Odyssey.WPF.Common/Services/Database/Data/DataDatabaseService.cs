@@ -13,8 +13,6 @@ namespace Odyssey.WPF.Common.Services.Database
     /// </summary>
     public partial class DataDatabaseService
     {
-        private string ConnectionString { get; }
-
         // ===== DBマイグレーションヘルパー =====
         // 既存DBに指定カラムが無ければ ALTER TABLE ADD COLUMN で追加する。
         private static async Task EnsureColumnAsync(

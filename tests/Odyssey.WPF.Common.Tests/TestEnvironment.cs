@@ -1,0 +1,26 @@
+using System.Runtime.CompilerServices;
+using Xunit;
+
+// 테스트끼리 같은 AppData 파일(DB·주소 메모)과 포트 5000 을 쓰므로 한 번에 하나씩 돌린다.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Odyssey.WPF.Common.Tests;
+
+internal static class TestEnvironment
+{
+    /// <summary>
+    /// ApplicationData(리눅스: XDG_CONFIG_HOME)를 실행마다 새 임시 폴더로 돌려,
+    /// 어떤 테스트도 실제 사용자 폴더를 건드리지 않게 한다.
+    /// </summary>
+    [ModuleInitializer]
+    internal static void Init()
+    {
+        var root = Path.Combine(Path.GetTempPath(), "odyssey-tests-" + Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(root);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
+        AppDomain.CurrentDomain.ProcessExit += (_, _) =>
+        {
+            try { Directory.Delete(root, true); } catch { /* 무시 */ }
+        };
+    }
+}
