@@ -8,6 +8,8 @@ namespace Odyssey.WPF.Common.Tests;
 
 internal static class TestEnvironment
 {
+    private static string _root = "";
+
     /// <summary>
     /// ApplicationData(리눅스: XDG_CONFIG_HOME)를 실행마다 새 임시 폴더로 돌려,
     /// 어떤 테스트도 실제 사용자 폴더를 건드리지 않게 한다.
@@ -15,12 +17,22 @@ internal static class TestEnvironment
     [ModuleInitializer]
     internal static void Init()
     {
-        var root = Path.Combine(Path.GetTempPath(), "odyssey-tests-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(root);
-        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", root);
+        _root = Path.Combine(Path.GetTempPath(), "odyssey-tests-" + Guid.NewGuid().ToString("N"));
+        NewAppDataFolder();
         AppDomain.CurrentDomain.ProcessExit += (_, _) =>
         {
-            try { Directory.Delete(root, true); } catch { /* 무시 */ }
+            try { Directory.Delete(_root, true); } catch { /* 무시 */ }
         };
+    }
+
+    /// <summary>
+    /// 테스트 하나가 쓸 새 AppData 폴더 — 이후 만드는 저장소(DB·주소·키 파일)는 모두 이 폴더를 쓴다.
+    /// </summary>
+    internal static string NewAppDataFolder()
+    {
+        var folder = Path.Combine(_root, Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(folder);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
+        return folder;
     }
 }

@@ -74,11 +74,11 @@ WHERE student_id  = @studentId
        test_mastery, final_exposed
 FROM DATA_WORD_STATUS
 WHERE student_id = @studentId
-  AND date(next_review_date) <= date('now')
+  AND date(next_review_date) <= date('now', 'localtime')
   AND mastery_level BETWEEN 1 AND 4
   AND correct_streak < 3
 ORDER BY
-  (julianday('now') - julianday(next_review_date)) /
+  (julianday('now', 'localtime') - julianday(next_review_date)) /
   CASE mastery_level
     WHEN 1 THEN 3
     WHEN 2 THEN 7
@@ -271,11 +271,11 @@ WHERE result_id = @resultId",
                 @"INSERT INTO DATA_WORD_RESULT (
     student_id, level, unit_no,
     total_count, correct_count, score_final, score_first,
-    session_type, completed_at, is_sent
+    session_type, completed_at, is_sent, is_completed
 ) VALUES (
     @studentId, @level, @unitNo,
     @totalCount, @correctCount, @scoreFinal, @scoreFirst,
-    @sessionType, @completedAt, 0
+    @sessionType, @completedAt, 0, 1
 )",
                 new
                 {

@@ -186,7 +186,8 @@ namespace Odyssey.WPF.Common.Services.Database
                        score_final   AS ScoreFinal,
                        score_first   AS ScoreFirst,
                        session_type  AS SessionType,
-                       completed_at  AS CompletedAt
+                       completed_at  AS CompletedAt,
+                       inning        AS Inning
                 FROM DATA_WORD_RESULT
                 WHERE student_id   = @studentId
                   AND level        = @level
@@ -223,11 +224,11 @@ namespace Odyssey.WPF.Common.Services.Database
                 @"INSERT INTO DATA_WORD_RESULT (
                     student_id, level, unit_no,
                     total_count, correct_count, score_final, score_first,
-                    session_type, completed_at, is_sent
+                    session_type, completed_at, is_sent, is_completed
                 ) VALUES (
                     @studentId, @level, @unitStart,
                     @totalCount, @correctCount, @scoreFinal, @scoreFirst,
-                    @sessionType, @completedAt, 0
+                    @sessionType, @completedAt, 0, 1
                 )",
                 new
                 {
@@ -270,14 +271,14 @@ namespace Odyssey.WPF.Common.Services.Database
                         {
                             resultId,
                             studentId,
-                            m.WordId,
-                            m.QuestionType,
-                            m.CorrectAnswer,
-                            m.StudentAnswer,
+                            wordId = m.WordId,
+                            questionType = m.QuestionType,
+                            correctAnswer = m.CorrectAnswer,
+                            studentAnswer = m.StudentAnswer,
                             isCorrect = m.IsCorrect ? 1 : 0,
-                            m.Score,
+                            score = m.Score,
                             isNewWord = m.IsNewWord ? 1 : 0,
-                            m.ExamStep,
+                            examStep = m.ExamStep,
                             answeredAt = DateTime.Now.ToString("o")
                         },
                         transaction: transaction);
@@ -327,7 +328,7 @@ namespace Odyssey.WPF.Common.Services.Database
             using var conn = new SqliteConnection(ConnectionString);
             var results = await conn.QueryAsync<WordResultSummary>(
                 @"SELECT result_id, level, unit_no, total_count, correct_count,
-                       score_final, score_first, session_type, completed_at
+                       score_final, score_first, session_type, completed_at, inning
                 FROM DATA_WORD_RESULT
                 WHERE student_id = @studentId
                 ORDER BY completed_at DESC
@@ -407,7 +408,7 @@ namespace Odyssey.WPF.Common.Services.Database
             var results = await conn.QueryAsync<WordResultSummary>(
                 @"SELECT r.result_id, r.student_id, r.level, r.unit_no,
                        r.total_count, r.correct_count, r.score_final, r.score_first,
-                       r.session_type, r.completed_at,
+                       r.session_type, r.completed_at, r.inning,
                        s.name AS student_name
                 FROM DATA_WORD_RESULT r
                 LEFT JOIN DATA_STUDENT_INFO s ON r.student_id = s.student_id

@@ -211,8 +211,9 @@ VALUES
             using var transaction = await conn.BeginTransactionAsync();
             try
             {
-                string sql = @"INSERT OR IGNORE INTO DATA_STUDENT_INFO (student_code, name, academy_code, level)
-VALUES (@code, @name, 'TEST', 1)";
+                string sql = @"INSERT INTO DATA_STUDENT_INFO (student_code, name, academy_code, level)
+SELECT @code, @name, 'TEST', 1
+WHERE NOT EXISTS (SELECT 1 FROM DATA_STUDENT_INFO WHERE student_code = @code)";
                 await conn.ExecuteAsync(sql, new { code = studentCode, name }, transaction);
 
                 // 初期ロケーション（全モジュール分）
