@@ -305,4 +305,314 @@ public class DataStoreTests
         Assert.Equal(8, await db.GetReadingCurrentUnitIdAsync(sid));
         Assert.Equal(1, await db.GetReadingCurrentUnitIdAsync(9999));
     }
+
+    [Fact]
+    public async Task WritingStudy()
+    {
+        var db = await FreshAsync();
+        int sid = await StudentAsync(db, "WR1");
+
+        Assert.Equal((1, 1, 0), await db.GetWritingProgressAsync(sid));
+        await db.UpdateWritingProgressAsync(sid, 5, 2, 3);
+        Assert.Equal((5, 2, 3), await db.GetWritingProgressAsync(sid));
+        Assert.Equal(5, await db.GetWritingCurrentUnitIdAsync(sid));
+        Assert.Equal(1, await db.GetWritingCurrentUnitIdAsync(9999));
+
+        await db.UpsertWritingStepPassedAsync(sid, 1, 5, 1);
+        await db.UpsertWritingStepPassedAsync(sid, 1, 5, 3);
+        await db.EnsureWritingResultExistsAsync(sid, 5);
+        await Assert.ThrowsAsync<ArgumentOutOfRangeException>(() => db.UpsertWritingStepPassedAsync(sid, 1, 5, 4));
+        long rid = (await db.GetWritingResultIdAsync(sid, 5))!.Value;
+        Assert.Null(await db.GetWritingResultIdAsync(sid, 6));
+        var row = (await db.GetWritingResultByIdAsync(rid))!;
+        Assert.Equal((1, 0, 1, (string?)null), (row.Step1Passed, row.Step2Passed, row.Step3Passed, row.CompletedAt));
+
+        await db.InsertWritingLogAsync(rid, sid, 41, 1, 100, "CACHE", "I am a boy.");
+        await db.InsertWritingLogAsync(rid, sid, 42, 0, 0, "GPT", "He go.");
+        Assert.Equal(new[] { (41, "CACHE"), (42, "GPT") }, (await db.GetWritingLogsByResultIdAsync(rid)).Select(l => (l.SentenceId, l.GradingSource)));
+        Assert.Equal(new[] { "I am a boy.", "He go." }, (await db.GetWritingLogsForSyncAsync(rid)).Select(l => l.StudentAnswer));
+        await Assert.ThrowsAsync<SqliteException>(() => db.InsertWritingLogAsync(rid, sid, 43, 0, 0, "GUESS", "x"));
+        await db.DeleteWritingLogsByResultIdAsync(rid);
+        Assert.Empty(await db.GetWritingLogsByResultIdAsync(rid));
+
+        await db.InsertWritingLogSpeakingAsync(rid, sid, new List<WritingPatternSpeakingResult>
+        {
+            new(2, 72, "she is happy", false),
+            new(1, 71, "he is tall", true),
+        });
+        Assert.Equal(new[] { (71, 100, "he is tall"), (72, 0, "she is happy") },
+            (await db.GetWritingLogSpeakingsForSyncAsync(rid)).Select(l => (l.SentenceId, l.Score, l.RecognizedText)));
+
+        await db.UpdateWritingTestScoreAsync(sid, 5, 80, 10, 8);
+        Assert.False(await db.IsWritingUnitCompletedTodayAsync(sid, 5));   // 말하기 점수 전
+        await db.UpdateWritingSpeakScoreAsync(sid, 5, 60, 5, 3);
+        Assert.True(await db.IsWritingUnitCompletedTodayAsync(sid, 5));
+        Assert.Equal((80, 60), await db.GetWritingResultScoresAsync(sid, 5));
+        Assert.Equal(((int?)null, (int?)null), await db.GetWritingResultScoresAsync(sid, 6));
+        await db.UpdateWritingResultScoreAsync(rid, 80, 95, 9);
+        await db.UpdateWritingResultSpeakScoreAsync(rid, 60, 100, 5);
+        await db.TouchWritingResultCompletedAtAsync(sid, 5);
+        var today = (await db.GetTodayWritingResultAsync(sid, 5))!;
+        Assert.Equal((rid, 80, 95, 9), (today.ResultId, today.WriteScoreFirst, today.WriteScoreFinal, today.WriteCorrectCount));
+        Assert.Equal((95, 100), await db.GetWritingResultScoresAsync(sid, 5));
+    }
+
+    [Fact]
+    public async Task SpeakingStudy()
+    {
+        var db = await FreshAsync();
+        int sid = await StudentAsync(db, "SP1");
+
+        foreach (var sentenceId in new[] { 501, 502, 503 })
+            await db.InsertSpeakingStatusAsync(sid, sentenceId, 1, 2);
+        await db.InsertSpeakingStatusAsync(sid, 501, 9, 9);                // 이미 있으면 그대로
+        await db.UpdateSpeakingStatusAsync(sid, 501, 2, 85, 2, 5, true);
+        await db.UpdateSpeakingStatusAsync(sid, 502, 2, 65, 2, 4, false);
+        var s501 = (await db.GetSpeakingStatusAsync(sid, 501))!;
+        Assert.Equal((2, 85, true, 2, 5, 1), (s501.Count, s501.MasteryPercent, s501.Graduated, s501.LastReviewedUnit, s501.NextReviewUnit, s501.CreatedUnitNo));
+        Assert.Null(await db.GetSpeakingStatusAsync(sid, 999));
+        Assert.Equal(new[] { 501, 503 }, (await db.GetSpeakingStatusBatchAsync(sid, new[] { 501, 503, 503, 999 })).Keys.OrderBy(k => k));
+        Assert.Empty(await db.GetSpeakingStatusBatchAsync(sid, Array.Empty<int>()));
+        Assert.Equal((1, 1), await db.GetSpeakingMasteryStatsAsync(sid));
+
+        long rid = await db.InsertSpeakingResultAndGetIdAsync(sid, 3, 2, true, 5, 5, 10, 7, 70, 2);
+        Assert.Equal(rid, await db.GetSpeakingResultIdAsync(sid, 3));
+        Assert.Null(await db.GetSpeakingResultIdAsync(sid, 4));
+        await db.UpdateSpeakingResultScoreAsync(rid, 5, 5, 10, 9, 90, 3);
+        await db.TouchSpeakingResultCompletedAtAsync(sid, 3);
+        Assert.Equal(90, await db.GetSpeakingResultScoreAsync(sid, 3));
+        Assert.Null(await db.GetSpeakingResultScoreAsync(sid, 4));
+        Assert.True(await db.IsSpeakingUnitCompletedTodayAsync(sid, 3));
+        Assert.False(await db.IsSpeakingUnitCompletedTodayAsync(sid, 4));
+
+        await db.InsertSpeakingLogsAsync(rid, sid, new List<SpeakingLogEntry>
+        {
+            new() { SentenceId = 501, Step = "step1", RecognizedText = "hello", MatchRate = 90, IsCorrect = true, MasteryBefore = 60, MasteryAfter = 85 },
+            new() { SentenceId = 502, Step = "step3", IsCorrect = null },
+        });
+        Assert.Equal(new[] { (501, "step1", (bool?)true, (int?)85), (502, "step3", null, null) },
+            (await db.GetSpeakingLogsByResultIdAsync(rid)).Select(l => (l.SentenceId, l.Step, l.IsCorrect, l.MasteryAfter)));
+        await Assert.ThrowsAsync<SqliteException>(() => db.InsertSpeakingLogsAsync(rid, sid, new List<SpeakingLogEntry>
+        {
+            new() { SentenceId = 503, Step = "step1" }, new() { SentenceId = 503, Step = "step9" },
+        }));
+        Assert.Equal(2, (await db.GetSpeakingLogsByResultIdAsync(rid)).Count);
+
+        var loc = (await db.GetSpeakingUserLocAsync(sid))!;
+        Assert.Equal((1, "daily", false), (loc.CurrentUnitId, loc.StudyPhase, loc.IsTestMode));
+        await db.UpdateSpeakingProgressAsync(sid, 4, 2, 6);
+        Assert.Equal((4, 2, 6), await db.GetSpeakingProgressAsync(sid));
+        await db.UpdateSpeakingCurrentStepAsync(sid, 3);
+        Assert.Equal((4, 3, 6), await db.GetSpeakingProgressAsync(sid));
+        Assert.Equal((1, 0, 0), await db.GetSpeakingProgressAsync(9999));
+    }
+
+    [Fact]
+    public async Task ListeningStudy()
+    {
+        var db = await FreshAsync();
+        int sid = await StudentAsync(db, "L1");
+
+        Assert.Equal((1, 0, 0), await db.GetListeningProgressAsync(sid));
+        await db.UpdateListeningProgressAsync(sid, 4, 2, 1);
+        Assert.Equal((4, 2, 1), await db.GetListeningProgressAsync(sid));
+        await db.UpdateListeningCurrentUnitIdAsync(sid, 5);
+        Assert.Equal(5, await db.GetListeningCurrentUnitIdAsync(sid));
+        Assert.Equal(1, await db.GetListeningCurrentUnitIdAsync(9999));
+
+        await db.EnsureListeningResultExistsAsync(sid, 5);
+        await db.EnsureListeningResultExistsAsync(sid, 5);
+        long rid = (await db.GetListeningResultIdAsync(sid, 5))!.Value;
+        Assert.Null(await db.GetListeningResultIdAsync(sid, 6));
+
+        await db.InsertListeningLogAsync(rid, sid, 902, 2, "3", 0);
+        await db.InsertListeningLogAsync(rid, sid, 901, 1, "1", 1);
+        Assert.Equal(new[] { (1, 901, true), (2, 902, false) }, (await db.GetListeningLogsByResultIdAsync(rid)).Select(l => (l.QueNo, l.ListId, l.IsCorrect)));
+        await db.UpdateListeningTestScoreAsync(sid, 5, 50, 2, 1);
+        Assert.Equal(50, await db.GetListeningResultScoreAsync(sid, 5));
+        Assert.Null(await db.GetListeningResultScoreAsync(sid, 6));
+        await db.UpdateListeningStep2PassedAsync(sid, 5);
+
+        await db.InsertListeningDictationLogAsync(rid, sid, 77, 3, 1, "I like it");
+        await db.InsertListeningDictationLogAsync(rid, sid, 78, 1, 0, "");
+        Assert.Equal(new[] { (77, 3, true), (78, 1, false) }, (await db.GetListeningDictationLogsByResultIdAsync(rid)).Select(l => (l.SentenceId, l.AttemptCount, l.IsCorrect)));
+        await db.DeleteListeningDictationLogsByResultIdAsync(rid);
+        await db.DeleteListeningLogsByResultIdAsync(rid);
+        Assert.Empty(await db.GetListeningDictationLogsByResultIdAsync(rid));
+        Assert.Empty(await db.GetListeningLogsByResultIdAsync(rid));
+
+        Assert.False(await db.IsListeningUnitCompletedTodayAsync(sid, 5));
+        await db.MarkListeningSessionCompletedAsync(sid, 5);
+        await db.TouchListeningResultCompletedAtAsync(sid, 5);
+        Assert.True(await db.IsListeningUnitCompletedTodayAsync(sid, 5));
+        var pending = (await db.GetPendingListeningResultsAsync()).Single();
+        Assert.Equal((1, 1, 1, 50), (pending.Step1Passed, pending.Step2Passed, pending.Step3Passed, pending.ScoreFinal));
+    }
+
+    [Fact]
+    public async Task LevelTest()
+    {
+        var db = await FreshAsync();
+        Assert.Equal(0, await db.GetLevelTestSubmissionSequenceAsync("AC1", "LT-20261210-"));
+        long id = await db.InsertLevelTestSubmissionHeaderAsync("AC1", "LT-20261210-001", "홍길동", "중1", "1년", "중", 3);
+        await db.InsertLevelTestSubmissionHeaderAsync("AC2", "LT-20261210-001", "다른학원", "중1", "1년", "중", 3);
+        Assert.Equal(1, await db.GetLevelTestSubmissionSequenceAsync("AC1", "LT-20261210-"));
+        await Assert.ThrowsAsync<SqliteException>(() =>
+            db.InsertLevelTestSubmissionHeaderAsync("AC1", "LT-20261210-001", "중복", "중1", "1년", "중", 3));
+
+        await db.InsertLevelTestLogAsync(id, "WORD", 3, 1, 1001, "apple", true, 5);
+        await db.InsertLevelTestLogAsync(id, "GRAMMAR", 4, 1, 2001, "2", false, null);
+        await db.InsertLevelTestLogAsync(id, "READING", 3, 2, 3001, "4", true, 40);
+        await Assert.ThrowsAsync<SqliteException>(() => db.InsertLevelTestLogAsync(id, "SPEAKING", 3, 1, 4001, "x", true, null));
+        Assert.Equal(new[] { ("WORD", 1001, true, (int?)5), ("GRAMMAR", 2001, false, null), ("READING", 3001, true, 40) },
+            (await db.GetLevelTestLogsBySubmissionIdAsync(id)).Select(l => (l.Phase, l.QuestionId, l.IsCorrect, l.TimeSpentSec)));
+
+        await db.UpdateLevelTestSubmissionWordFinalLevelAsync(id, 4);
+        await db.UpdateLevelTestSubmissionGrammarFinalLevelAsync(id, 3);
+        await db.UpdateLevelTestSubmissionReadingFinalLevelAsync(id, 5);
+        Assert.Empty(await db.GetPendingLevelTestSubmissionsAsync());      // 끝나지 않은 제출은 보내지 않는다
+        await db.UpdateLevelTestSubmissionCompletedAtAsync(id, "2026-12-10T15:00:00");
+        var pending = (await db.GetPendingLevelTestSubmissionsAsync()).Single();
+        Assert.Equal((id, "홍길동", 4, 3, 5, "2026-12-10T15:00:00"), (pending.SubmissionId, pending.StudentName, pending.WordFinalLevel, pending.GrammarFinalLevel, pending.ReadingFinalLevel, pending.CompletedAt));
+    }
+
+    [Fact]
+    public async Task SendQueue_ReturnsFinishedUnsentResultsUntilMarkedSent()
+    {
+        var db = await FreshAsync();
+        int sid = await StudentAsync(db, "Q1");
+        var loc = (await db.GetWordUserLocAsync(sid))!;
+
+        long wordA = await db.InsertWordResultAndGetIdAsync(sid, FinishedSession(100, 100), loc, 2);
+        await db.InsertWordResultAsync(sid, FinishedSession(0, 100), loc);
+        await db.InsertWordResultStartAsync(sid, 10, 3, "daily", 1, 2);      // 진행 중 — 보내지 않는다
+        Assert.Equal(new[] { (100, 100), (50, 50) }, (await db.GetPendingWordResultsAsync()).Select(r => (r.ScoreFirst, r.ScoreFinal)));
+        long grammar = await db.InsertGrammarResultAsync(sid, 1, 80, 80, 5, 4);
+        long syntax = await db.InsertSyntaxResultAsync(sid, 1, 70, 90, 90, 5, 4);
+        long readingDone = await db.InsertReadingResultStartedAsync(sid, 1, 1, 1);
+        await db.InsertReadingResultStartedAsync(sid, 1, 1, 2);
+        await db.MarkReadingResultCompletedAsync(readingDone);
+        long speaking = await db.InsertSpeakingResultAndGetIdAsync(sid, 1, 1, false, 1, 1, 1, 1, 100, 0);
+        await db.EnsureWritingResultExistsAsync(sid, 1);
+        await db.EnsureWritingResultExistsAsync(sid, 2);
+        await db.UpdateWritingTestScoreAsync(sid, 1, 80, 10, 8);
+        long writing = (await db.GetWritingResultIdAsync(sid, 1))!.Value;
+        await db.EnsureListeningResultExistsAsync(sid, 1);
+        await db.EnsureListeningResultExistsAsync(sid, 2);
+        await db.MarkListeningSessionCompletedAsync(sid, 1);
+        long listening = (await db.GetListeningResultIdAsync(sid, 1))!.Value;
+        long submission = await db.InsertLevelTestSubmissionHeaderAsync("AC", "LT-1", "이름", "초6", "6개월", "하", 1);
+        await db.InsertLevelTestSubmissionHeaderAsync("AC", "LT-2", "이름", "초6", "6개월", "하", 1);
+        await db.UpdateLevelTestSubmissionCompletedAtAsync(submission, DateTime.Now.ToString("o"));
+
+        Assert.Equal(new[] { grammar }, (await db.GetPendingGrammarResultsAsync()).Select(r => r.ResultId));
+        Assert.Equal(new[] { syntax }, (await db.GetPendingSyntaxResultsAsync()).Select(r => r.ResultId));
+        Assert.Equal(new[] { readingDone }, (await db.GetPendingReadingResultsAsync()).Select(r => r.ResultId));
+        Assert.Equal(new[] { speaking }, (await db.GetPendingSpeakingResultsAsync()).Select(r => r.ResultId));
+        Assert.Equal(new[] { writing }, (await db.GetPendingWritingResultsAsync()).Select(r => r.ResultId));
+        Assert.Equal(new[] { listening }, (await db.GetPendingListeningResultsAsync()).Select(r => r.ResultId));
+        Assert.Equal(new[] { submission }, (await db.GetPendingLevelTestSubmissionsAsync()).Select(r => r.SubmissionId));
+
+        await db.MarkWordResultSentAsync(wordA);
+        await db.MarkGrammarResultSentAsync(grammar);
+        await db.MarkSyntaxResultSentAsync(syntax);
+        await db.MarkReadingResultSentAsync(readingDone);
+        await db.MarkSpeakingResultSentAsync(speaking);
+        await db.MarkWritingResultSentAsync(writing);
+        await db.MarkListeningResultSentAsync(listening);
+        await db.MarkLevelTestSubmissionSentAsync(submission);
+        Assert.Single(await db.GetPendingWordResultsAsync());
+        Assert.Empty(await db.GetPendingGrammarResultsAsync());
+        Assert.Empty(await db.GetPendingSyntaxResultsAsync());
+        Assert.Empty(await db.GetPendingReadingResultsAsync());
+        Assert.Empty(await db.GetPendingSpeakingResultsAsync());
+        Assert.Empty(await db.GetPendingWritingResultsAsync());
+        Assert.Empty(await db.GetPendingListeningResultsAsync());
+        Assert.Empty(await db.GetPendingLevelTestSubmissionsAsync());
+
+        await db.UpdateGrammarResultScoreAsync(grammar, 80, 95, 5);          // 재채점하면 다시 보낸다
+        Assert.Equal(95, (await db.GetPendingGrammarResultsAsync()).Single().ScoreFinal);
+    }
+
+    [Fact]
+    public async Task StudyScheduleAndDashboard()
+    {
+        var db = await FreshAsync();
+        char today = (char)('0' + ((int)DateTime.Now.DayOfWeek + 6) % 7 + 1);   // 월=1 … 일=7
+        string everyDay = "1234567", otherDays = everyDay.Replace(today.ToString(), "");
+        await db.UpsertStudentFromServerAsync(601, "AC1", "S601", "정민", 3, true, "t", "2027-01-01", new List<UserLocSync>
+        {
+            new() { ModuleName = "WORD", CurrentLevel = 3, IsStudy = 1, ScheduleDays = everyDay, Pace = 2 },
+            new() { ModuleName = "GRAMMAR", CurrentLevel = 3, CurrentUnitId = 5, IsStudy = 1, ScheduleDays = otherDays, Pace = 3 },
+            new() { ModuleName = "SYNTAX", IsStudy = 0, ScheduleDays = everyDay },
+            new() { ModuleName = "READING", IsStudy = 1, ScheduleDays = everyDay },
+        });
+
+        Assert.Equal(StudyAvailability.Available, await db.ShouldStudyTodayAsync(601, "WORD", "AC1"));
+        Assert.Equal(StudyAvailability.RestDay, await db.ShouldStudyTodayAsync(601, "GRAMMAR", "AC1"));
+        Assert.Equal(StudyAvailability.Invisible, await db.ShouldStudyTodayAsync(601, "SYNTAX", "AC1"));
+        Assert.Equal(StudyAvailability.Invisible, await db.ShouldStudyTodayAsync(601, "LISTENING", "AC1"));
+        string todayDate = DateTime.Now.ToString("yyyy-MM-dd");
+        await ExecAsync(@"INSERT INTO DATA_ACADEMY_HOLIDAY (academy_code, holiday_date, holiday_type, skip_on, created_at)
+VALUES ('AC1', @todayDate, 'PUBLIC', 1, @todayDate), ('AC2', @todayDate, 'VACATION', 0, @todayDate)", new { todayDate });
+        Assert.Equal(StudyAvailability.RestDay, await db.ShouldStudyTodayAsync(601, "READING", "AC1"));
+        Assert.Equal(StudyAvailability.Available, await db.ShouldStudyTodayAsync(601, "READING", "AC2"));
+
+        Assert.False(await db.IsUnitStudiedTodayAsync(601, "WORD"));
+        Assert.Equal((1, 2), await db.GetUnitRangeToStudyAsync(601, "WORD"));
+        Assert.Null(await db.GetTodayScoreFinalAsync(601, "WORD"));
+        await db.InsertWordResultAndGetIdAsync(601, FinishedSession(100, 0), (await db.GetWordUserLocAsync(601))!, 1);
+        await db.MarkUnitStudiedAsync(601, "WORD", true, 2);
+        Assert.True(await db.IsUnitStudiedTodayAsync(601, "WORD"));
+        Assert.Equal(50, await db.GetTodayScoreFinalAsync(601, "WORD"));
+        Assert.Null(await db.GetTodayScoreFinalAsync(601, "BOGUS"));
+        Assert.Equal(StudyAvailability.ScoreError, await db.ShouldStudyTodayAsync(601, "WORD", "AC2"));
+        Assert.Equal((1, 2), await db.GetUnitRangeToStudyAsync(601, "WORD"));    // 오늘 끝낸 범위를 다시 보여준다
+        await db.MarkUnitStudiedAsync(601, "WORD", false, 2);                     // 복습은 진도를 옮기지 않는다
+        Assert.Equal(3, (await db.GetUserLocsForDashboardAsync(601)).Single(l => l.ModuleName == "WORD").CurrentUnitId);
+
+        Assert.Equal((5, 7), await db.GetUnitRangeToStudyAsync(601, "GRAMMAR"));
+        await db.UpdateUserLocPaceAsync(601, "GRAMMAR", 9);
+        Assert.Equal(4, await db.GetUserLocPaceAsync(601, "GRAMMAR"));
+        Assert.Equal(1, await db.GetUserLocPaceAsync(601, "PHONICS"));
+        Assert.Equal((1, 1), await db.GetUnitRangeToStudyAsync(601, "PHONICS"));
+        Assert.Equal(new[] { "GRAMMAR", "READING", "SYNTAX", "WORD" }, (await db.GetUserLocsForDashboardAsync(601)).Select(l => l.ModuleName).OrderBy(m => m));
+
+        Assert.Equal((1, 1, 1, 1), await db.GetDomainTrackStatusAsync(601) is var d0 ? (d0.VocabLevel, d0.GrammarLevel, d0.ReadingLevel, d0.SyntaxLevel) : default);
+        await ExecAsync(@"INSERT INTO DATA_DOMAIN_TRACK_STATUS (student_id, domain, current_level, updated_at)
+VALUES (601, 'vocab', 4, ''), (601, 'syntax', 2, ''), (602, 'grammar', 9, '')");
+        var track = await db.GetDomainTrackStatusAsync(601);
+        Assert.Equal((4, 1, 1, 2), (track.VocabLevel, track.GrammarLevel, track.ReadingLevel, track.SyntaxLevel));
+    }
+
+    [Fact]
+    public async Task TeacherOverview()
+    {
+        var db = await FreshAsync();
+        int low = await StudentAsync(db, "A1"), recovered = await StudentAsync(db, "A2"), gone = await StudentAsync(db, "A3");
+        var loc = (await db.GetWordUserLocAsync(low))!;
+        await db.InsertWordResultAndGetIdAsync(recovered, FinishedSession(0, 0), loc, 1);
+        await db.InsertWordResultAndGetIdAsync(low, FinishedSession(100, 0), loc, 1);
+        await db.InsertWordResultAndGetIdAsync(gone, FinishedSession(0, 0), loc, 1);
+        await db.InsertWordResultAndGetIdAsync(recovered, FinishedSession(100, 100), loc, 2);
+        await db.DeactivateStudentAsync(gone);
+        var attention = (await db.GetAttentionStudentsAsync()).Single();
+        Assert.Equal((low, "학생 A1", 50, "단어 저득점"), (attention.StudentId, attention.StudentName, attention.RecentScore, attention.Reason));
+
+        Assert.Equal(3, await db.GetWeeklyClassCountAsync());
+        await db.UpdateWeeklyClassCountAsync(5);
+        Assert.Equal(5, await db.GetWeeklyClassCountAsync());
+
+        long grammar = await db.InsertGrammarResultAsync(low, 3, 40, 60, 5, 3);
+        long syntax = await db.InsertSyntaxResultAsync(recovered, 2, 70, null, 70, 4, 3);
+        var live = await db.GetAllRecentResultsAsync();
+        Assert.Equal(new[] { ("SYNTAX", syntax), ("GRAMMAR", grammar) }, live.Take(2).Select(r => (r.Module, r.ResultId)));
+        Assert.Equal(6, live.Count);
+        Assert.Equal(("학생 A2", "구문"), (live[0].StudentName, live[0].ModuleDisplay));
+        Assert.Equal(3, (await db.GetAllRecentResultsAsync(3)).Count);
+
+        var todays = await db.GetTodayWordResultsAsync();
+        Assert.Equal(4, todays.Count);
+        Assert.Equal(("학생 A2", 100), (todays[0].StudentName, todays[0].ScoreFinal));
+    }
 }
