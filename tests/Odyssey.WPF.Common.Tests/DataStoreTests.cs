@@ -86,7 +86,7 @@ public class DataStoreTests
         await db.InsertTestStudentAsync("T1", "테스트");
         await db.InsertTestStudentAsync("T1", "테스트");               // 이미 있으면 아무것도 하지 않는다
         int t1 = (await db.GetStudentByCodeAsync("T1"))!.StudentId;
-        Assert.Single((await db.GetAllStudentsAsync()).Where(s => s.StudentCode == "T1"));
+        Assert.Single(await db.GetAllStudentsAsync(), s => s.StudentCode == "T1");
         Assert.Equal(9, (await db.GetAllUserLocsAsync(t1)).Count);
         Assert.Equal(10, (await db.GetWordUserLocAsync(t1))!.CurrentLevel);
 

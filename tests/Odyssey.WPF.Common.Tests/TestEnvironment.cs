@@ -1,3 +1,5 @@
+using Odyssey.WPF.Common.Services.Network;
+using System.Net;
 using System.Runtime.CompilerServices;
 using Xunit;
 
@@ -19,6 +21,7 @@ internal static class TestEnvironment
     {
         _root = Path.Combine(Path.GetTempPath(), "odyssey-tests-" + Guid.NewGuid().ToString("N"));
         NewAppDataFolder();
+        MiniServerDiscovery.TargetAddress = IPAddress.Loopback;   // 방송 없이 이 PC 의 미니 서버 스탠드인만 찾는다
         AppDomain.CurrentDomain.ProcessExit += (_, _) =>
         {
             try { Directory.Delete(_root, true); } catch { /* 무시 */ }

@@ -13,6 +13,9 @@ public static class MiniServerDiscovery
     private const int TimeoutMs = 2000;
     private const int MaxAttempts = 2;
 
+    // 탐색 요청을 보낼 주소 — 기본은 방송 주소, 테스트·개발 PC 는 127.0.0.1 로 바꾼다.
+    public static IPAddress TargetAddress { get; set; } = IPAddress.Broadcast;
+
     public static async Task<string?> DiscoverAsync()
     {
         for (int attempt = 1; attempt <= MaxAttempts; attempt++)
@@ -38,7 +41,7 @@ public static class MiniServerDiscovery
         udp.EnableBroadcast = true;
 
         var data = Encoding.ASCII.GetBytes(RequestMessage);
-        var endpoint = new IPEndPoint(IPAddress.Broadcast, Port);
+        var endpoint = new IPEndPoint(TargetAddress, Port);
 
         await udp.SendAsync(data, data.Length, endpoint);
 
