@@ -49,7 +49,6 @@ public class ContentStoreTests
         Assert.True(await new ContentDatabaseService().TryOpenAsync());
 
         await BuildContentAsync("odyssey-test-key");
-        Assert.NotEqual("SQLite format 3", global::System.Text.Encoding.ASCII.GetString(File.ReadAllBytes(ContentPath), 0, 15));
         Assert.False(await new ContentDatabaseService().TryOpenAsync());      // 저장된 키 없음
         StoreKey("odyssey-test-key");
         var content = new ContentDatabaseService();

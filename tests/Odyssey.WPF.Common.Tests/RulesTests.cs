@@ -24,6 +24,17 @@ public class RulesTests
         Assert.Equal(EngTokenType.Fixed, tokens[4].Type);   // 빈 대괄호는 고정 어절
         Assert.Equal("I have been there [] now", EngTextParser.Render(tokens));
         Assert.Empty(EngTextParser.Parse("  "));
+
+        // 다중단어 모듈은 한 토큰, 뒤 어절은 원래 위치를 유지한다
+        var multi = EngTextParser.Parse("She [looks after] the baby.");
+        Assert.Equal(new[] { "She@1", "[looks after]@2", "the@4", "baby.@5" }, multi.Select(t => t.ToString()));
+        Assert.Equal(EngTokenType.Module, multi[1].Type);
+        Assert.Equal("She looks after the baby.", EngTextParser.Render(multi));
+        Assert.Equal(new[] { "[이후];,@1", "I'{had@2", "worked}been@3", "working@4", "[~에 관해 얼마나;↑];How@5", "scary!@8" },
+            EngTextParser.Parse("[이후];, I'{had worked}been working [~에 관해 얼마나;↑];How scary!").Select(t => t.ToString()));
+
+        // 닫히지 않은 "[" 는 고정 어절 그대로
+        Assert.Equal(new[] { "She@1", "[looks@2", "after@3" }, EngTextParser.Parse("She [looks after").Select(t => t.ToString()));
     }
 
     [Fact]

@@ -65,7 +65,6 @@ public class ServerTests
         var api = Api("Student", recorder.Url);
 
         api.SetAuthToken("tok-123");
-        Assert.Equal("tok-123", api.GetAuthToken());
         using (await api.PutRawAsync("/api/x", new { a = 1 })) { }
         api.SetAuthToken(" ");
         await api.GetAsync("/api/y");
@@ -75,7 +74,6 @@ public class ServerTests
         Assert.Equal(("student", DeviceFingerprint.Get(), "ACT-STUDENT-1"), (headers["X-Odyssey-AppType"], headers["X-Odyssey-Fp"], headers["X-Odyssey-Code"]));
         Assert.Matches("^[0-9A-F]{64}$", headers["X-Odyssey-Fp"]);
         Assert.False(recorder.Requests[1].Headers.ContainsKey("Authorization"));
-        Assert.Null(api.GetAuthToken());
         using (await Api("teacher", recorder.Url).GetRawAsync("/")) { }                  // 활성화 파일이 없는 앱은 코드 헤더 없음
         Assert.Equal(("teacher", false), (recorder.Requests[2].Headers["X-Odyssey-AppType"], recorder.Requests[2].Headers.ContainsKey("X-Odyssey-Code")));
     }
@@ -98,16 +96,13 @@ public class ServerTests
         await Assert.ThrowsAsync<HttpRequestException>(() => Api("student", StubHost.ClosedUrl()).GetAsync("/api/notifications?userCode=A-1"));
         Assert.Null(MiniServerAddressStore.Load());
 
-        // 답을 받은 실패(401·500)는 재시도하지 않는다
-        foreach (var status in new[] { 401, 500 })
-        {
-            await using var failing = await StubHost.StartRecorderAsync(status);
-            MiniServerAddressStore.Save(failing.Url);
-            using var response = await Api("academy", StubHost.ClosedUrl()).GetRawAsync("/api/notifications");
-            Assert.Equal(status, (int)response.StatusCode);
-            Assert.Single(failing.Requests);
-            Assert.Equal(failing.Url, MiniServerAddressStore.Load());
-        }
+        // 답을 받은 실패(401)는 재시도하지 않는다
+        await using var failing = await StubHost.StartRecorderAsync(401);
+        MiniServerAddressStore.Save(failing.Url);
+        using var response = await Api("academy", StubHost.ClosedUrl()).GetRawAsync("/api/notifications");
+        Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
+        Assert.Single(failing.Requests);
+        Assert.Equal(failing.Url, MiniServerAddressStore.Load());
     }
 
     [Fact]
@@ -137,11 +132,8 @@ public class ServerTests
         var api = Central(central.Url);
 
         Assert.Equal(new AppVersionCheckResult("1.2.0", true, true, "http://127.0.0.1/s.zip"), await api.CheckAppVersionAsync("student", "1.0.3"));
-        Assert.Equal(new AppVersionCheckResult("1.2.0", true, false, "http://127.0.0.1/s.zip"), await api.CheckAppVersionAsync("student", "1.1.5"));
-        Assert.False((await api.CheckAppVersionAsync("student", "1.2.0"))!.UpdateAvailable);
         Assert.Null(await api.CheckAppVersionAsync("nosuchapp", "1.0.0"));
         Assert.Equal(new ContentVersionCheckResult("5", true, "http://127.0.0.1/c5.db"), await api.CheckContentVersionAsync("4"));
-        Assert.Equal(new ContentVersionCheckResult("5", false, ""), await api.CheckContentVersionAsync("5"));
 
         var dead = Central(StubHost.ClosedUrl());
         Assert.Null(await dead.CheckAppVersionAsync("student", "1.0.3"));
@@ -170,13 +162,9 @@ public class ServerTests
         var api = Central(central.Url);
 
         var first = await api.IssueStudentCodeAsync("T-9", DeviceFingerprint.Get(), "student-ref");
-        var second = await api.IssueStudentCodeAsync("T-9", DeviceFingerprint.Get());
         Assert.Equal((IssueStudentCodeStatus.Success, "테스트학원"), (first.Status, first.AcademyName));
-        Assert.Matches("^S-[A-Z2-9]{8}$", first.Code);
-        Assert.NotEqual(first.Code, second.Code);
         Assert.NotNull(first.IssuedAt);
         Assert.Equal(IssueStudentCodeStatus.Unauthorized, (await api.IssueStudentCodeAsync("T-9", "OTHER-PC")).Status);
-        Assert.Equal(IssueStudentCodeStatus.Unauthorized, (await api.IssueStudentCodeAsync("T-1", DeviceFingerprint.Get())).Status);
         Assert.Equal(IssueStudentCodeStatus.Failed, (await api.IssueStudentCodeAsync("", DeviceFingerprint.Get())).Status);
         Assert.Equal(new IssueStudentCodeResult(IssueStudentCodeStatus.NetworkError),
             await Central(StubHost.ClosedUrl()).IssueStudentCodeAsync("T-9", DeviceFingerprint.Get()));

@@ -34,7 +34,7 @@ public class WiringTests
             typeof(DataDatabaseService), typeof(ContentDatabaseService), typeof(LearnedDatabaseService),
             typeof(NavigationService), typeof(DialogService), typeof(SessionService), typeof(UpdateService),
         })
-            Assert.NotNull(sp.GetRequiredService(type));
+            sp.GetRequiredService(type);
         Assert.Same(sp.GetRequiredService<IApiService>(), sp.GetRequiredService<IApiService>());
     }
 

@@ -29,6 +29,17 @@ public static class EngTextParser
             string raw        = rawTokens[rawIdx];
             int    position   = rawIdx + 1;
 
+            // "]" 가 뒤 어절에 있는 다중단어 모듈은 "]" 가 있는 어절까지 공백 하나로 이어 붙인다.
+            if (raw[0] == '[' && !raw.Contains(']'))
+            {
+                int closeRaw = Array.FindIndex(rawTokens, rawIdx + 1, t => t.Contains(']'));
+                if (closeRaw > 0)
+                {
+                    raw    = string.Join(' ', rawTokens[rawIdx..(closeRaw + 1)]);
+                    rawIdx = closeRaw;
+                }
+            }
+
             // "[" 로 시작하는 어절인지 확인
             if (raw.Length >= 2 && raw[0] == '[')
             {
