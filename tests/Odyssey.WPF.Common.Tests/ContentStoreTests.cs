@@ -215,7 +215,9 @@ public class ContentStoreTests
         Assert.Equal(new[] { "am", "is" }, (await content.GetLevelTestGrammarByLevelAndBatchAsync(3, 1)).Select(g => g.PrimaryAnswer));
         Assert.Equal(new[] { 1, 2 }, (await content.GetLevelTestReadingByLevelAsync(3, 2)).Select(r => r.ReadingId));
         Assert.Equal(3, (await content.GetLevelTestReadingByLevelAsync(3)).Count);
-        Assert.Equal(new[] { "abandon", "blue" }, (await content.GetLevelTestWordsByIdsAsync(new List<int> { 4, 3 })).Select(w => w.Word).OrderBy(w => w));
+        // 복원 재조회도 허용 뜻을 싣는다
+        Assert.Equal(new[] { ("apple", "능금|사과"), ("run", "") },
+            (await content.GetLevelTestWordsByIdsAsync(new List<int> { 2, 1 })).Select(w => (w.Word, string.Join("|", w.AllowedMeanings.OrderBy(m => m)))).OrderBy(w => w.Word));
         Assert.Equal("are", (await content.GetLevelTestGrammarByIdsAsync(new List<int> { 3 })).Single().PrimaryAnswer);
         Assert.Equal("Time flies.", (await content.GetLevelTestReadingByIdsAsync(new List<int> { 4, 99 })).Single().Sentence);
         Assert.Empty(await content.GetLevelTestReadingByIdsAsync(new List<int>()));

@@ -200,11 +200,13 @@ public class ServerTests
     public async Task SignalRConnectionManager_StartsOnRememberedAddressSendsReceivesAndReconnects()
     {
         TestEnvironment.NewAppDataFolder();
-        var mini = await StubHost.StartMiniAsync();
         MiniServerAddressStore.Save("http://127.0.0.1:5000");                // 씨앗은 닫힌 포트 — 기억한 주소가 이긴다
         var options = new SignalRConnectionOptions { AcademyCode = "AC1", UserType = "teacher", UserCode = "T-7" };
         var manager = new SignalRConnectionManager(options, StubHost.Config(StubHost.ClosedUrl(), StubHost.ClosedUrl()));
         Assert.Throws<InvalidOperationException>(() => manager.On<NotificationItem>("Notify", _ => { }));
+        // 서버가 아직 없으면 실패를 알리고, 서버가 뜬 뒤 다시 부르면 붙는다
+        await Assert.ThrowsAsync<HttpRequestException>(() => manager.StartAsync("/hubs/notification"));
+        var mini = await StubHost.StartMiniAsync();
         var reconnecting = new TaskCompletionSource();
         var reconnected = new TaskCompletionSource();
         var closed = new TaskCompletionSource();
@@ -245,12 +247,14 @@ public class ServerTests
     public async Task NotificationRealtimeClient_RaisesNotificationReceivedOnServerNotify()
     {
         TestEnvironment.NewAppDataFolder();
-        await using var mini = await StubHost.StartMiniAsync();
         var client = new NotificationRealtimeClient(
-            new SignalRConnectionOptions { BaseUrl = mini.Url, AcademyCode = "AC1", UserType = "student", UserCode = "S-5" },
+            new SignalRConnectionOptions { BaseUrl = "http://127.0.0.1:5000", AcademyCode = "AC1", UserType = "student", UserCode = "S-5" },
             NullLogger<NotificationRealtimeClient>.Instance);
         var received = new TaskCompletionSource<NotificationItem>();
         client.NotificationReceived += item => received.TrySetResult(item);
+        await client.StartAsync();                                           // 서버가 아직 없다 — 실패는 기록만 한다
+        Assert.Equal(HubConnectionState.Disconnected, client.State);
+        await using var mini = await StubHost.StartMiniAsync();
         await client.StartAsync();
         Assert.Equal(HubConnectionState.Connected, client.State);
 

@@ -1348,7 +1348,23 @@ LIMIT @count";
        primary_meaning AS PrimaryMeaning
 FROM CONTENT_LEVELTEST_WORD
 WHERE word_id IN @ids";
-            return (await conn.QueryAsync<LevelTestWordItem>(sql, new { ids = wordIds })).ToList();
+            var words = (await conn.QueryAsync<LevelTestWordItem>(sql, new { ids = wordIds })).ToList();
+
+            var meaningSql = @"SELECT word_id AS WordId,
+       meaning AS Meaning
+FROM CONTENT_LEVELTEST_WORD_MEANING
+WHERE word_id IN @ids";
+            var meaningRows = await conn.QueryAsync<(int WordId, string Meaning)>(meaningSql, new { ids = wordIds });
+            var meaningDict = meaningRows
+                .GroupBy(m => m.WordId)
+                .ToDictionary(g => g.Key, g => g.Select(m => m.Meaning).ToList());
+
+            foreach (var w in words)
+            {
+                w.AllowedMeanings = meaningDict.TryGetValue(w.WordId, out var found) ? found : new List<string>();
+            }
+
+            return words;
         }
 
         public async Task<List<LevelTestGrammarItem>> GetLevelTestGrammarByIdsAsync(List<int> grammarIds)

@@ -68,7 +68,9 @@ namespace Odyssey.WPF.Common.Services.Realtime
             }
             catch (Exception)
             {
-                // 연결 실패는 삼키지 않고 호출자에게 알린다.
+                // 연결 실패는 삼키지 않고 호출자에게 알린다. 실패한 연결은 버려 다음 StartAsync 가 다시 연결한다.
+                await _connection.DisposeAsync();
+                _connection = null;
                 throw;
             }
         }

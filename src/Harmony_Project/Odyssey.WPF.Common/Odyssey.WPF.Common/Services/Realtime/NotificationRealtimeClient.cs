@@ -58,7 +58,9 @@ public class NotificationRealtimeClient
         catch (Exception ex)
         {
             _logger.LogError(ex,
-                "[NotificationRealtimeClient.StartAsync] FAIL — 재시도는 WithAutomaticReconnect 에 위임");
+                "[NotificationRealtimeClient.StartAsync] FAIL — 실패한 연결은 버리고, 재시도는 다음 StartAsync 가 한다");
+            await _connection.DisposeAsync();
+            _connection = null;
         }
     }
 
