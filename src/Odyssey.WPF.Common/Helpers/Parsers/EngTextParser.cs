@@ -48,8 +48,8 @@ public static class EngTextParser
                 {
                     // "]" 이후 나머지 전체를 TrailingPunctuation 으로 저장
                     // 예: "[word]" → "" ,  "[word];" → ";" ,  "[word*];, chat" → ";, chat"
-                    string inner       = raw[1..closeIdx];   // "[" ~ "]" 사이
-                    string restSilver = raw[(closeIdx + 1)..];
+                    string inner    = raw[1..closeIdx];   // "[" ~ "]" 사이
+                    string trailing = raw[(closeIdx + 1)..];
 
                     if (string.IsNullOrEmpty(inner))
                     {
@@ -58,7 +58,7 @@ public static class EngTextParser
                     }
 
                     // 다중단어 모듈도 표시는 단일 토큰(1..N) 으로 유지.
-                    result.Add(new EngToken(EngTokenType.Module, inner, position, restSilver));
+                    result.Add(new EngToken(EngTokenType.Module, inner, position, trailing));
                     continue;
                 }
             }

@@ -33,14 +33,14 @@ namespace Odyssey.WPF.Common.Services.Database
 
         private string BuildConnectionString()
         {
-            var builder = $"Data Source={_dbPath};Mode=ReadOnly";
+            var connectionString = $"Data Source={_dbPath};Mode=ReadOnly";
             if (IsEncrypted(_dbPath))
             {
                 var key = ContentKeyStore.Load();
                 if (!string.IsNullOrEmpty(key))
-                    builder += $";Password={key}";
+                    connectionString += $";Password={key}";
             }
-            return builder;
+            return connectionString;
         }
 
         // 키 교체 등으로 연결 문자열이 바뀌었을 때 캐시 초기화

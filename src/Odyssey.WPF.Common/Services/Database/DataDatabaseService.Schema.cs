@@ -458,9 +458,9 @@ public partial class DataDatabaseService
             """);
 
         // 시드: 로컬 DB에 아카데미 행이 없으면 생성 (서버로부터 학생/강사 행 수신 전까지 임시)
-        var totalAcademyCount = await conn.QueryFirstOrDefaultAsync<int?>(
+        var existingAcademyId = await conn.QueryFirstOrDefaultAsync<int?>(
             "SELECT academy_id FROM DATA_ACADEMY_INFO LIMIT 1");
-        if (totalAcademyCount is null)
+        if (existingAcademyId is null)
         {
             await conn.ExecuteAsync("""
                 INSERT INTO DATA_ACADEMY_INFO (academy_code, weekly_class_count)
@@ -469,9 +469,9 @@ public partial class DataDatabaseService
         }
 
         // 시드: DATA_DEVICE_AUTH — 단말 인증 단일 행 보장 (로그인 정보와 독립)
-        var deviceAuthCount = await conn.QueryFirstOrDefaultAsync<int?>(
+        var existingDeviceAuthId = await conn.QueryFirstOrDefaultAsync<int?>(
             "SELECT device_auth_id FROM DATA_DEVICE_AUTH LIMIT 1");
-        if (deviceAuthCount is null)
+        if (existingDeviceAuthId is null)
         {
             await conn.ExecuteAsync("INSERT INTO DATA_DEVICE_AUTH (academy_code) VALUES ('TEST')");
         }

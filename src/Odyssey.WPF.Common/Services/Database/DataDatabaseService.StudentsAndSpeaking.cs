@@ -9,7 +9,7 @@ using Odyssey.WPF.Common.Models.Log;
 namespace Odyssey.WPF.Common.Services.Database
 {
     /// <summary>
-    /// Data.db(Table_Data.sql)に対するDapper経由のCRUD処理を担当するクラス。
+    /// odyssey_data.dbに対するDapper経由のCRUD処理を担当するクラス。
     /// </summary>
     public partial class DataDatabaseService
     {
@@ -263,8 +263,8 @@ INSERT OR IGNORE INTO DATA_USER_LOC
 VALUES
     (@studentId, 'READING2', 1, 1, 0, '12345');";
 
-                var studentInfo = await conn.ExecuteScalarAsync<int>("SELECT student_id FROM DATA_STUDENT_INFO WHERE student_code = @code", new { code = studentCode }, transaction);
-                await conn.ExecuteAsync(insertLoc, new { studentId = studentInfo }, transaction);
+                var studentId = await conn.ExecuteScalarAsync<int>("SELECT student_id FROM DATA_STUDENT_INFO WHERE student_code = @code", new { code = studentCode }, transaction);
+                await conn.ExecuteAsync(insertLoc, new { studentId }, transaction);
 
                 await transaction.CommitAsync();
             }

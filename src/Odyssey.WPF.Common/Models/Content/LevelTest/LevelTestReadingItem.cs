@@ -1,7 +1,7 @@
 namespace Odyssey.WPF.Common.Models.Content.LevelTest;
 
 /// <summary>
-/// LevelTest_Reading 테이블 한 행 — PdfOn 의 Reading 단계 문장별 항목.
+/// LevelTest_Reading 테이블 한 행 — Odyssey_Content 의 Reading 단계 문장별 항목.
 /// </summary>
 public class LevelTestReadingItem
 {
