@@ -28,7 +28,7 @@ namespace Odyssey.WPF.Common.Services.Database
         public ContentDatabaseService()
         {
             DefaultTypeMap.MatchNamesWithUnderscores = true;
-            _dbPath = Path.Combine(AppConfig.ContentDbFolder, "odyssey_content.db");
+            _dbPath = Path.Combine(AppConfig.ContentDbFolder, AppConfig.ContentDbFileName);
         }
 
         private string BuildConnectionString()
@@ -67,7 +67,7 @@ namespace Odyssey.WPF.Common.Services.Database
                 if (!File.Exists(path)) return false;
                 using var fs = new FileStream(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
                 var header = new byte[16];
-                if (fs.Read(header, 0, 16) < 16) return false;
+                if (fs.Read(header, 0, header.Length) < header.Length) return false;
                 return !global::System.Text.Encoding.ASCII.GetString(header).StartsWith("SQLite format 3");
             }
             catch { return false; }

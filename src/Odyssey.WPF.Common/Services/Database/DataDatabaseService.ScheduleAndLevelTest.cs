@@ -132,8 +132,7 @@ LIMIT 1",
 
         if (string.IsNullOrEmpty(sql)) return null;
 
-        var score = await conn.QueryFirstOrDefaultAsync<int?>(sql, new { studentId });
-        return score;
+        return await conn.QueryFirstOrDefaultAsync<int?>(sql, new { studentId });
     }
 
     /// <summary>
@@ -324,13 +323,11 @@ WHERE student_id  = @studentId
 WHERE academy_code = @academyCode
   AND submission_code LIKE @likePattern";
 
-        var count = await conn.ExecuteScalarAsync<int>(sql, new
+        return await conn.ExecuteScalarAsync<int>(sql, new
         {
             academyCode,
             likePattern = basePrefix + "%"
         });
-
-        return count;
     }
 
     /// <summary>레벨 테스트 제출 헤더 INSERT (start_level은 시작 텀 적중 레벨)</summary>
@@ -371,8 +368,7 @@ WHERE academy_code = @academyCode
         });
 
         // SQLite last_insert_rowid
-        var id = await conn.ExecuteScalarAsync<long>("SELECT last_insert_rowid()");
-        return id;
+        return await conn.ExecuteScalarAsync<long>("SELECT last_insert_rowid()");
     }
 
     /// <summary>레벨 테스트 개별 문제 응답 로그 INSERT</summary>

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using Dapper;
 using Microsoft.Data.Sqlite;
-using Odyssey.WPF.Common.Models;
+using Odyssey.WPF.Common.Constants;
 
 namespace Odyssey.WPF.Common.Services.Database;
 
@@ -14,9 +14,7 @@ public partial class DataDatabaseService
     public DataDatabaseService()
     {
         DefaultTypeMap.MatchNamesWithUnderscores = true;
-        var appData = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
-        var odysseyDir = Path.Combine(appData, "OdysseyEnglish");
-        Directory.CreateDirectory(odysseyDir);
-        _dbPath = Path.Combine(odysseyDir, "odyssey_data.db");
+        Directory.CreateDirectory(AppConfig.AppDataFolder);
+        _dbPath = Path.Combine(AppConfig.AppDataFolder, AppConfig.DataDbFileName);
     }
 }

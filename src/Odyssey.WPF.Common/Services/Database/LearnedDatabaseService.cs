@@ -17,7 +17,7 @@ public class LearnedDatabaseService
     public LearnedDatabaseService()
     {
         Directory.CreateDirectory(AppConfig.AppDataFolder);
-        _dbPath = Path.Combine(AppConfig.AppDataFolder, "odyssey_learned.db");
+        _dbPath = Path.Combine(AppConfig.AppDataFolder, AppConfig.LearnedDbFileName);
     }
 
     // ─────────────────────────────────────────────────────────────────────────────

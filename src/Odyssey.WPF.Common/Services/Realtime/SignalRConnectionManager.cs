@@ -96,14 +96,7 @@ namespace Odyssey.WPF.Common.Services.Realtime
         public async Task SendAsync(string methodName, params object?[] args)
         {
             if (_connection is null || _connection.State != HubConnectionState.Connected) return;
-            try
-            {
-                await _connection.SendCoreAsync(methodName, args);
-            }
-            catch (Exception)
-            {
-                throw;
-            }
+            await _connection.SendCoreAsync(methodName, args);
         }
 
         public IDisposable On<T>(string methodName, Action<T> handler)
