@@ -13,13 +13,13 @@ namespace Odyssey.WPF.Common.Extensions
     {
         public static IServiceCollection AddCommonInfrastructure(this IServiceCollection services, string appType)
         {
-            //               로그
+            // 로그
             services.AddSingleton<LogService>();
 
-            //               학원 컨텍스트
+            // 학원 컨텍스트
             services.AddSingleton<AcademyContext>();
 
-            //               API
+            // API
             services.AddSingleton<IApiService>(sp =>
                 new ApiService(
                     sp.GetRequiredService<IConfiguration>(),
@@ -27,17 +27,17 @@ namespace Odyssey.WPF.Common.Extensions
                     sp.GetRequiredService<LogService>()));
             services.AddSingleton<ICentralServerApiService, CentralServerApiService>();
 
-            //               DB
+            // DB
             services.AddSingleton<DataDatabaseService>();
             services.AddSingleton<ContentDatabaseService>();
             services.AddSingleton<LearnedDatabaseService>();
 
-            //               네비게이션
+            // 네비게이션
             services.AddSingleton<NavigationService>();
             services.AddSingleton<DialogService>();
             services.AddSingleton<SessionService>();
 
-            //               앱 업데이트
+            // 앱 업데이트
             services.AddSingleton<UpdateService>();
 
             return services;

@@ -7,7 +7,7 @@ namespace Odyssey.WPF.Common.Helpers.Parsers;
 ///
 /// 입력 예: "[이후];, I'{had worked}been working [~에 관해 얼마나;↑];How scary!"
 ///
-/// 파싱 규칙 (AP_영작소스_파싱v2.md §1):
+/// 파싱 규칙:
 ///
 ///   "[" 로 시작하고 "]" 가 있는 어절은 Module 토큰.
 ///     - Text = "[" 와 "]" 사이 내용

@@ -3,7 +3,7 @@ namespace Odyssey.WPF.Common.Helpers.Parsers;
 /// <summary>
 /// 영문 어절 토큰.
 ///
-/// 화면 표시 규칙 (AP_영작소스_파싱v2.md §1.2):
+/// 화면 표시 규칙:
 ///   모듈   : "[표시단어]" — 대괄호로 묶인 모듈 어절.
 ///   고정   : 그대로 표시.
 ///

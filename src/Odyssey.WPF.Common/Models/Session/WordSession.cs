@@ -25,14 +25,14 @@ public class WordSession
     // Step별 Log
     public List<WordLogEntry> Logs { get; } = new();
 
-    // Part 2: 세션 유형
+    // 세션 유형
     public string SessionType { get; set; } = "daily";
     public int Pace { get; set; } = 1;
 
-    // Part 3: 현재 진도 단원 번호 (N22 화면 표시용)
+    // 현재 진도 단원 번호 (N22 화면 표시용)
     public int CurrentUnitNo { get; set; } = 0;
 
-    // Part 3: 저장된 결과 ID (N22 → N21 강제 학습 전달용)
+    // 저장된 결과 ID (N22 → N21 강제 학습 전달용)
     public long ResultId { get; set; }
 
     // 파생 프로퍼티

@@ -5,7 +5,7 @@ namespace Odyssey.WPF.Common.Services.Auth;
 /// <summary>
 /// 학생 로그인 시도 결과를 담는 반환 타입.
 /// WinForms v1.0.1에서는 Student / ListOfStudent 를 통해 폼에서 읽었지만,
-/// WPF에서는 이 객체에 result를 담아 반환한다 (SOW-003 §3 Key Changes).
+/// WPF에서는 이 객체에 result를 담아 반환한다.
 /// </summary>
 public class LoginResult
 {

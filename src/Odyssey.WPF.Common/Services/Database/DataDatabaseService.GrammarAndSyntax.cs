@@ -39,7 +39,7 @@ ORDER BY r.completed_at DESC");
         }
 
         // ──────────────────────────────────────────────
-        // 주간 수업 횟수 설정 조회/수정 (강사-9)
+        // 주간 수업 횟수 설정 조회/수정
         // ──────────────────────────────────────────────
         public async Task<int> GetWeeklyClassCountAsync()
         {
@@ -61,7 +61,7 @@ SET weekly_class_count = @count", new { count });
 
         /// <summary>
         /// 복습 대상 취약 개념 조회
-        /// DATA_GRAMMAR_MASTERY의 next_review_unit 기반 (강사-15 safetynets)
+        /// DATA_GRAMMAR_MASTERY의 next_review_unit 기반
         /// 현재 unit_no <= next_review_unit 조건 충족 시 반환
         /// </summary>
         public async Task<List<GrammarMastery>> GetReviewDueTagsAsync(int studentId, int currentUnitNo)

@@ -369,7 +369,7 @@ WHERE result_id = @resultId", new { resultId });
 
             using var conn = new SqliteConnection(ConnectionString);
             
-            // ✅ 트랜잭션 시작
+            // 트랜잭션 시작
             await conn.OpenAsync();
             using var transaction = await conn.BeginTransactionAsync();
             
@@ -400,12 +400,12 @@ WHERE result_id = @resultId", new { resultId });
                         transaction: transaction);
                 }
                 
-                // ✅ 모든 저장 성공 시에만 커밋
+                // 모든 저장 성공 시에만 커밋
                 await transaction.CommitAsync();
             }
             catch
             {
-                // ✅ 실패 시 롤백
+                // 실패 시 롤백
                 await transaction.RollbackAsync();
                 throw;
             }

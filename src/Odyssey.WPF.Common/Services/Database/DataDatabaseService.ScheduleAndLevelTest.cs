@@ -146,7 +146,7 @@ LIMIT 1",
 
         var today = DateTime.Now.ToString("yyyy-MM-dd");
 
-        // ⭐ last_studied_date(학습완료일) 체크
+        // last_studied_date(학습완료일) 체크
         var sql = @"
 SELECT last_studied_date
 FROM DATA_USER_LOC
@@ -521,7 +521,7 @@ WHERE submission_id = @submissionId";
     }
 
     // ============================================================
-    // ✅ Speaking 재개용 진행 정보
+    // Speaking 재개용 진행 정보
     // ============================================================
     private sealed class SpeakingProgressDto
     {
@@ -531,7 +531,7 @@ WHERE submission_id = @submissionId";
     }
 
     // ============================================================
-    // ✅ Word 부분완료 결과 — Step 1.1/1.2/1.3 개별 체크 상태
+    // Word 부분완료 결과 — Step 1.1/1.2/1.3 개별 체크 상태
     // ============================================================
     private sealed class WordIncompleteResultDto
     {
@@ -548,7 +548,7 @@ WHERE submission_id = @submissionId";
     }
 
     // ============================================================
-    // ⭐ Syntax 재개용 진행 정보
+    // Syntax 재개용 진행 정보
     // ============================================================
     private sealed class SyntaxProgressDto
     {
@@ -558,7 +558,7 @@ WHERE submission_id = @submissionId";
     }
 
     // ============================================================
-    // ⭐ chunk별 평면 row
+    // chunk별 평면 row
     // ============================================================
     private class ChunkRow
     {

@@ -11,7 +11,7 @@ using System.Threading.Tasks;
 namespace Odyssey.WPF.Common.Services.Database
 {
     /// <summary>
-    /// Data DB（攻略本ベース進度）の全クエリ。DESIGN_SPEC §8-3
+    /// Data DB（攻略本ベース進度）の全クエリ。
     /// </summary>
     public partial class DataDatabaseService
     {
@@ -33,7 +33,7 @@ WHERE student_id  = @studentId
         }
 
         /// <summary>
-        /// W4: sentenceId が複数ある場合の一括取得。N+1 を解消するための専用メソッド。
+        /// sentenceId が複数ある場合の一括取得。N+1 を解消するための専用メソッド。
         /// </summary>
         public async Task<Dictionary<int, SpeakingStatus>> GetSpeakingStatusBatchAsync(
             int studentId, IEnumerable<int> sentenceIds)
@@ -56,7 +56,7 @@ WHERE student_id  = @studentId
         }
 
         // ================================================================
-        // WORD 学習（DESIGN_SPEC §5）
+        // WORD 学習
         // ================================================================
 
         /// <summary>
@@ -351,7 +351,6 @@ ON CONFLICT(teacher_id) DO UPDATE SET
 
         /// <summary>
         /// 開発者メニュー用：任意の教師コードでテスト教師を INSERT する。
-        /// HYDRATE_TESTDATA_SPEC §4.3。
         /// </summary>
         /// <param name="teacherCode">教師コード（例: "T-0002"）</param>
         /// <param name="name">氏名</param>

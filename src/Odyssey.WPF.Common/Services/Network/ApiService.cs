@@ -15,7 +15,7 @@ namespace Odyssey.WPF.Common.Services.Network
     /// </summary>
     public class ApiService : IApiService
     {
-        // ★★★ 서버 이사(IP 변경)로 기준 주소가 바뀌어도 살아남도록 읽기전용 해제. ★★★
+        // 서버 이사(IP 변경)로 기준 주소가 바뀌어도 살아남도록 읽기전용 해제.
         private HttpClient _http;
         private string? _authToken;
         // 앱 종류(소문자) — 활성화 헤더와 주소 결정에 쓴다.
@@ -68,7 +68,7 @@ namespace Odyssey.WPF.Common.Services.Network
             old.Dispose();
         }
 
-        // ★★ 자가치유: 학원 PC 에서 연결 실패 시 방송 탐색에 성공하면 기준 주소를 갱신하고 1회 재시도.
+        // 자가치유: 학원 PC 에서 연결 실패 시 방송 탐색에 성공하면 기준 주소를 갱신하고 1회 재시도.
         //  응답 받은 실패(401·500)는 재시도하지 않는다(연결 실패일 때만).
         private async Task<T> SendWithSelfHealAsync<T>(Func<HttpClient, Task<T>> send)
         {

@@ -51,7 +51,7 @@ namespace Odyssey.WPF.Common.Services.Network
             return await PostAsync<ActivateResult>("/api/activate", body, "앱 활성화");
         }
 
-        // ★ 영상 통행증 발급 — 기기 지문을 보낸다. null = 연결 실패 또는 HTTP 실패. ★
+        // 영상 통행증 발급 — 기기 지문을 보낸다. null = 연결 실패 또는 HTTP 실패.
         public async Task<CdnPassResult?> GetCdnPassAsync(string code, string appType, string deviceFingerprint)
         {
             var body = new { code, appType, deviceFingerprint };
