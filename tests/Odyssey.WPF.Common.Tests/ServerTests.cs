@@ -226,6 +226,7 @@ public class ServerTests
 
         await mini.DisposeAsync();
         await reconnecting.Task.WaitAsync(Wait);
+        reconnected = new TaskCompletionSource();   // 멈추던 옛 서버에 잠깐 다시 붙은 것은 세지 않는다
         await using (await StubHost.StartMiniAsync())
         {
             await reconnected.Task.WaitAsync(Wait);
