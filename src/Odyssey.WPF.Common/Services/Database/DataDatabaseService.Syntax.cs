@@ -169,7 +169,7 @@ public partial class DataDatabaseService
             }).ToList());
 
         foreach (var log in logs)
-            log.Chunks = chunkMap.TryGetValue(log.LogId, out var cc) ? cc : new List<SyntaxLogChunkDetail>();
+            log.Chunks = chunkMap.TryGetValue(log.LogId, out var logChunks) ? logChunks : new List<SyntaxLogChunkDetail>();
 
         return logs;
     }
